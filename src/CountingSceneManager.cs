@@ -341,10 +341,12 @@ public class CountingSceneManager : MonoBehaviour {
 	public void SetStateToStart()
 	{
 		state = STATE.READY;
+		startStateCountDown = 0;
 		Invoke ("startme", 3f);
 	}
 	public void startme()
 	{
 		state = STATE.START;
+		ReadyText.GetComponent<Text> ().text = "";
 	}
 }
