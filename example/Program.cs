@@ -2,6 +2,7 @@
 // and takes the start and pause buttons as typed lines.
 using System;
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
@@ -36,12 +37,13 @@ public static class CountingScene {
 	static void Main () {
 		CountingSceneManager manager = Load ();
 		Text[] texts = { manager.Number, manager.BreathingText, manager.IntroText, manager.SessionText, manager.ReadyText };
-		ConcurrentQueue<string> presses = new ConcurrentQueue<string> ();
+		ConcurrentQueue<string> presses = new ();
 		new Thread (() => {
 			string line;
 			while ((line = Console.ReadLine ()) != null)
 				presses.Enqueue (line.Trim ());
 		}) { IsBackground = true }.Start ();
+		Stopwatch clock = Stopwatch.StartNew ();
 		string shown = "";
 		while (SceneManager.loadedScene == "CountingScene") {
 			while (presses.TryDequeue (out string press)) {
@@ -54,7 +56,9 @@ public static class CountingScene {
 			string line = string.Join (" | ", texts.Select (text => text.text.Replace ("\n", " ")));
 			if (line != shown)
 				Console.WriteLine ("{0,7:0.00} s  {1}", Time.time, shown = line);
-			Thread.Sleep ((int)(Time.deltaTime * 1000));
+			double wait = Time.time - clock.Elapsed.TotalSeconds;
+			if (wait > 0)
+				Thread.Sleep (TimeSpan.FromSeconds (wait));
 		}
 		Console.WriteLine (SceneManager.loadedScene);
 	}

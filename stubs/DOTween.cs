@@ -34,7 +34,7 @@ namespace DG.Tweening {
 	}
 
 	public class DOTween : MonoBehaviour {
-		static readonly List<Tween> tweens = new List<Tween> ();
+		static readonly List<Tween> tweens = new ();
 		static GameObject runner;
 
 		internal static Tween To (Action<float> set, float duration) {
