@@ -275,19 +275,20 @@ public class CountingSceneManager : MonoBehaviour {
 	public void Pause()
 	{
 		DOTween.PauseAll ();
+		DOTween.Kill (this);
 		if (breathTimerReached == true) {
-			BreathingText.GetComponent<Text> ().DOFade (0, BreathTimeDevided).SetEase (Ease.InQuad).Pause ();
-			BreathingText.GetComponent<Text> ().transform.DOScale (0.9f, BreathTimeDevided).SetEase (Ease.InQuad).Pause ();
+			BreathingText.GetComponent<Text> ().DOFade (0, BreathTimeDevided).SetEase (Ease.InQuad).SetId (this).Pause ();
+			BreathingText.GetComponent<Text> ().transform.DOScale (0.9f, BreathTimeDevided).SetEase (Ease.InQuad).SetId (this).Pause ();
 
-			Number.GetComponent<Text> ().DOFade (0, BreathTimeDevided).SetEase (Ease.InQuad).Pause ();
-			Number.GetComponent<Text> ().transform.DOScale (0.9f, BreathTimeDevided).SetEase (Ease.InQuad).Pause ();
+			Number.GetComponent<Text> ().DOFade (0, BreathTimeDevided).SetEase (Ease.InQuad).SetId (this).Pause ();
+			Number.GetComponent<Text> ().transform.DOScale (0.9f, BreathTimeDevided).SetEase (Ease.InQuad).SetId (this).Pause ();
 
 		} else {
-			BreathingText.GetComponent<Text> ().DOFade (1, BreathTimeDevided).Pause ();
-			BreathingText.GetComponent<Text> ().transform.DOScale (1f, BreathTimeDevided).Pause ();
+			BreathingText.GetComponent<Text> ().DOFade (1, BreathTimeDevided).SetId (this).Pause ();
+			BreathingText.GetComponent<Text> ().transform.DOScale (1f, BreathTimeDevided).SetId (this).Pause ();
 
-			Number.GetComponent<Text> ().DOFade (1, BreathTimeDevided).Pause ();
-			Number.GetComponent<Text> ().transform.DOScale (1f, BreathTimeDevided).Pause ();
+			Number.GetComponent<Text> ().DOFade (1, BreathTimeDevided).SetId (this).Pause ();
+			Number.GetComponent<Text> ().transform.DOScale (1f, BreathTimeDevided).SetId (this).Pause ();
 
 
 		}
@@ -348,5 +349,6 @@ public class CountingSceneManager : MonoBehaviour {
 	{
 		state = STATE.START;
 		ReadyText.GetComponent<Text> ().text = "";
+		DOTween.Kill (this);
 	}
 }

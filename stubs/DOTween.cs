@@ -15,10 +15,16 @@ namespace DG.Tweening {
 		internal Action<float> set;
 		internal float duration, elapsed;
 		internal Ease ease;
+		internal object id;
 		internal bool playing = true;
 
 		public Tween SetEase (Ease ease) {
 			this.ease = ease;
+			return this;
+		}
+
+		public Tween SetId (object id) {
+			this.id = id;
 			return this;
 		}
 
@@ -54,6 +60,10 @@ namespace DG.Tweening {
 
 		public static void PauseAll () {
 			tweens.ForEach (tween => tween.playing = false);
+		}
+
+		public static void Kill (object id) {
+			tweens.RemoveAll (tween => tween.id == id);
 		}
 
 		void Update () {

@@ -118,7 +118,9 @@ public class CountingSceneTests {
 		Run (3f);
 		Assert.Equal ("", scene.ReadyText.text);
 		Assert.Equal (number, scene.Number.text);
-		Run (3.1f);
+		Run (0.5f);
+		Assert.True (scene.Number.color.a > alpha);
+		Run (2.6f);
 		Assert.Equal ((int.Parse (number) + 1).ToString (), scene.Number.text);
 	}
 }
